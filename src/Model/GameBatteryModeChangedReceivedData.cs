@@ -1,0 +1,14 @@
+using GarriTra.Common;
+using GarriTra.Module;
+
+namespace GarriTra.Model
+{
+    /// <summary>
+    /// BatteryRemaining is a plain int; no range is checked here.
+    /// </summary>
+    public class GameBatteryModeChangedReceivedData
+    {
+        public int BatteryRemaining { get; set; }
+        public PowerMode PowerMode { get; set; }
+    }
+}
