@@ -88,7 +88,7 @@ namespace GarriTra
                 // check, so IsTrack reflects the user's choice even when the library is not
                 // verified.
                 isTrack = !RegistryHelper.Instance.GetIsQuitUEPlan();
-                if (!VerifySignature.Verify("evvirio.dll"))
+                if (!VerifySignature.Verify(System.IO.Path.Combine(Utils.GetBasePath(), "evvirio_x64.dll")))
                 {
                     // Without a valid signature, initialize is never called and isValidSign stays
                     // false.

@@ -1,5 +1,4 @@
 using GarriTra.Model;
-using GarriTra.Properties;
 using GarriTra.Util;
 using System;
 using System.Collections.Generic;

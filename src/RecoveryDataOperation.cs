@@ -1,4 +1,4 @@
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Model;
 using GarriTra.Util;
 using Microsoft.Win32;

@@ -57,6 +57,7 @@ namespace GarriTra
         /// Passing INFINITE as the timeout makes the wait calls block until a handle is signaled.
         /// </summary>
         public const uint INFINITE = 0xFFFFFFFF;
+        public const int ERROR_SUCCESS = 0;
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern uint WaitForSingleObject(
             IntPtr hHandle,

@@ -1,5 +1,4 @@
 using GarriTra.Client;
-using GarriTra.Dialog;
 using GarriTra.Model;
 using GarriTra.Util;
 using System;
@@ -145,6 +144,7 @@ namespace GarriTra.Balloons
 			timer.Start();
 
 			PluginDll.Instance.GameCleanMemoryCompletedEvent += Instance_CleanMemoryCompletedEvent;
+			PluginDll.Instance.GameModeChangedEvent += Instance_GameModeChangedEvent;
 
 			Optimize.Instance.CloseServiceCompletedEvent += Instance_CloseServiceCompletedEvent;
 
@@ -163,6 +163,7 @@ namespace GarriTra.Balloons
 			this.MouseLeave -= GameAccelerateBalloon_MouseLeave;
 
 			PluginDll.Instance.GameCleanMemoryCompletedEvent -= Instance_CleanMemoryCompletedEvent;
+			PluginDll.Instance.GameModeChangedEvent -= Instance_GameModeChangedEvent;
 
 			Optimize.Instance.CloseServiceCompletedEvent -= Instance_CloseServiceCompletedEvent;
 		}
@@ -193,9 +194,6 @@ namespace GarriTra.Balloons
 			CloseBalloon();
 		}
 
-		/// <summary>
-		/// This handler is not subscribed anywhere in this file.
-		/// </summary>
 		private void Instance_GameModeChangedEvent(object sender, GameMode newMode, ChangeModeSenderType senderType)
 		{
 			if (Enum.IsDefined(typeof(GameMode), newMode))
@@ -943,7 +941,7 @@ namespace GarriTra.Balloons
 			// source.
 			Utils.CleanTrayMemory();
 
-			var taskBarIcon = Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this);
+			var taskBarIcon = H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this);
 			taskBarIcon?.CloseBalloon();
 
 			if (this.gameAccelerateDataSource != null)

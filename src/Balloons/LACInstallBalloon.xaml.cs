@@ -94,7 +94,7 @@ namespace GarriTra.Balloons
 
             // Invoke marshals the close onto the UI thread, because it is also reached from the
             // install thread when the install fails.
-            Dispatcher.Invoke(() => { Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this)?.CloseBalloon(); Utils.CleanTrayMemory(); });
+            Dispatcher.Invoke(() => { H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this)?.CloseBalloon(); Utils.CleanTrayMemory(); });
         }
 
         private void btnInstallLAC_Click(object sender, RoutedEventArgs e)

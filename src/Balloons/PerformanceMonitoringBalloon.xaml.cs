@@ -3,6 +3,7 @@ using GarriTra.Model.JsonData;
 using GarriTra.Util;
 using Microsoft.Win32;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -163,6 +164,9 @@ namespace GarriTra.Balloons
             UpdateViewData(getTestInfo());
 
             LogHelper.Log($"[PerformanceMonitoringBalloon] [Init()]  canvas.Width = {canvas.Width}, canvas.Height = {canvas.Height}");
+
+            cancelTokenSource = new CancellationTokenSource();
+            new Thread(MonitorRegChange) { IsBackground = true }.Start();
         }
 
         /// <summary>
@@ -1391,6 +1395,32 @@ namespace GarriTra.Balloons
                 Timer_UpdateLinesInfo.Tick += Timer_UpdateLinesInfo_Tick;
                 Timer_UpdateLinesInfo.Start();
             }
+        }
+
+        /// <summary>
+        /// 绘制 AI 检测到的人物框
+        /// </summary>
+        public void DrawOpenvinoData(OpenvinoData data)
+        {
+            Dispatcher.Invoke(() => {
+                if (rootGridAI.Visibility != Visibility.Visible)
+                {
+                    ShowAIWindow();
+                }
+                rectEffectiveArea.Margin = new Thickness(data.view_x, data.view_y, 0, 0);
+                rectEffectiveArea.Width = data.view_width;
+                rectEffectiveArea.Height = data.view_height;
+                rectEffectiveArea.Visibility = Visibility.Visible;
+                canvas.Children.Clear();
+                foreach (var person in data.people ?? new List<PersonLocation>())
+                {
+                    var rect = new System.Windows.Shapes.Rectangle { Width = person.width, Height = person.height, Stroke = Brushes.Red, StrokeThickness = 2 };
+                    Canvas.SetLeft(rect, person.x);
+                    Canvas.SetTop(rect, person.y);
+                    canvas.Children.Add(rect);
+                }
+                m_lastDrawTime = DateTime.Now;
+            });
         }
         #endregion
 

@@ -1,5 +1,5 @@
 using GarriTra.Common;
-using GarriTra.Module;
+using GarriTra.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,7 @@
 using GarriTra.Common;
 using System.ComponentModel;
-using GarriTra.Notify;
 using GarriTra.Model;
 using System.Collections.ObjectModel;
-using GarriTra.View;
-using GarriTra.Process;
 using System.Windows;
 using System.Windows.Media;
 using System.Runtime.CompilerServices;

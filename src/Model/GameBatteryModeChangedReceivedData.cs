@@ -1,5 +1,4 @@
 using GarriTra.Common;
-using GarriTra.Module;
 
 namespace GarriTra.Model
 {

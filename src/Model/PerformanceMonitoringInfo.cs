@@ -1,4 +1,3 @@
-using GarriTra.Language;
 
 namespace GarriTra.Model
 {

@@ -9,14 +9,8 @@ namespace GarriTra.Model
     /// Bindable state behind the overlay panel. Bindings refresh only when a setter raises
     /// PropertyChanged with a name that matches the property exactly.
     /// </summary>
-    public class PerformanceMonitoringModel : INotifyPropertyChanged
+    public partial class PerformanceMonitoringModel : INotifyPropertyChanged
     {
-        /// <summary>
-        /// The single shared instance. The overlay binds its panel to this object, so assigning a
-        /// new one later would detach the view.
-        /// </summary>
-        public static PerformanceMonitoringModel Instance = new PerformanceMonitoringModel();
-
         /// <summary>
         /// Also read by SpecialTextShow. When false, the FPS group is collapsed along with its
         /// title.
@@ -782,89 +776,6 @@ namespace GarriTra.Model
             }
         }
 
-        //====================
-        private Brush _verticalBackground;
-        /// <summary>
-        /// 垂直的背景
-        /// </summary>
-        public Brush VerticalBackground
-        {
-            // Background of the inner StackPanel. It carries a gradient in vertical layout and a
-            // fully transparent brush in horizontal layout.
-            get { return _verticalBackground; }
-            set
-            {
-                // Reference comparison: every newly created brush counts as a change, even with
-                // identical colours.
-                if (value != this._verticalBackground)
-                {
-                    this._verticalBackground = value;
-                    this.NotifyPropertyChanged("VerticalBackground");
-                }
-            }
-        }
-        private Brush _horizontalBackground;
-        /// <summary>
-        /// 水平的背景
-        /// </summary>
-        public Brush HorizontalBackground
-        {
-            // Background of the outer Border. It carries the gradient in horizontal layout and is
-            // transparent in vertical layout.
-            get { return _horizontalBackground; }
-            set
-            {
-                if (value != this._horizontalBackground)
-                {
-                    this._horizontalBackground = value;
-                    this.NotifyPropertyChanged("HorizontalBackground");
-                }
-            }
-        }
-
-        /// <summary>
-        /// The XAML DataTrigger matches only 1 for vertical. Every other value, not just 0, gives a
-        /// horizontal row.
-        /// </summary>
-        int _orientation;
-        /// <summary>
-        /// 控件方向 0 横向 1  垂直
-        /// </summary>
-        public int Orientation {
-            get {
-                return this._orientation;
-            }
-            set {
-                if (value != this._orientation) {
-                    this._orientation = value;
-                    this.NotifyPropertyChanged("Orientation");
-                }
-            }
-        }
-
-        int _location;
-        /// <summary>
-        /// 显示的位置 0 左上角  1 右上角
-        /// </summary>
-        public int Location
-        {
-            // 0 places the panel top-left and 1 top-right. Any other value leaves it off the
-            // canvas after ChangeLocation.
-            get
-            {
-                return this._location;
-            }
-            set
-            {
-                if (value != this._location)
-                {
-                    this._location = value;
-                    this.NotifyPropertyChanged("Location");
-                }
-            }
-        }
-
-
         int _fontSize;
         /// <summary>
         ///字号大小 有3种 小(9)  中(20) 大 （48）
@@ -884,10 +795,6 @@ namespace GarriTra.Model
             }
         }
 
-        /// <summary>
-        /// Consumed by the WPF bindings of the overlay panel.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// Every caller passes its property name. The attribute only supplies one when the argument
         /// is left out.

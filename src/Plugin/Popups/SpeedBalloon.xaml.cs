@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using GarriTra.Util;
 using GarriTra.Plugin.Model;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Plugin.Model.JsonData;
 
 namespace GarriTra.Plugin.Popups
@@ -107,7 +107,7 @@ namespace GarriTra.Plugin.Popups
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            
+            CloseBalloon();
         }
 
         #endregion

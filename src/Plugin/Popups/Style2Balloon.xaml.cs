@@ -1,11 +1,10 @@
 #nullable disable
 using System;
 using System.Windows;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Plugin.Model;
 using GarriTra.Plugin.Model.JsonData;
 using GarriTra.Util;
-using NotifyIconWPF;
 
 namespace GarriTra.Plugin.Popups;
 

@@ -1,4 +1,3 @@
-using LegionZone.SDK.Core;
 using GarriTra.Common;
 using GarriTra.Model;
 using GarriTra.Plugin.Model;
@@ -152,7 +151,7 @@ namespace GarriTra.Plugin.Popups
         private void CloseBalloon()
         {
             isClickBtnClose = true;
-            var taskbarIcon = Hardcodet.Wpf.TaskbarNotification.TaskbarIcon.GetParentTaskbarIcon(this);
+            var taskbarIcon = H.NotifyIcon.TaskbarIcon.GetParentTaskbarIcon(this);
             taskbarIcon?.CloseBalloon();
             Utils.CleanTrayMemory();
         }

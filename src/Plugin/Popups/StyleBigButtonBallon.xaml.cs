@@ -8,12 +8,11 @@ using System.Web;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Common;
 using GarriTra.Model;
 using GarriTra.Plugin.Model;
 using GarriTra.Util;
-using NotifyIconWPF;
 using static System.Text.Encoding;
 
 namespace GarriTra.Plugin.Popups;

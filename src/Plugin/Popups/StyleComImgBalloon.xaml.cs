@@ -1,8 +1,7 @@
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Common;
 using GarriTra.Model;
 using GarriTra.Plugin.Model;
-using GarriTra.Plugin.UI;
 using GarriTra.Util;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using GarriTra.Plugin.Model;
-using GarriTra.Plugin.UI;
 using GarriTra.Util;
 using System;
 using System.Collections.Generic;
