@@ -1,0 +1,102 @@
+using GarriTra.Model;
+using GarriTra.Plugin;
+using System;
+using System.Reflection;
+using Xunit;
+
+namespace GarriTra.Tests
+{
+    public class PluginTests
+    {
+        /// <summary>
+        /// Calls the callback that the native library is handed, as the native side would.
+        /// </summary>
+        private static void Notify(object plugin, params object[] args)
+        {
+            plugin.GetType().GetMethod("PluginNotify_Callback", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugin, args);
+        }
+
+        [Fact]
+        public void WithoutNativeLibraries_CallsFailQuietlyAndQueriesFallBack()
+        {
+            string result = "";
+            Assert.False(PluginDll.Instance.InvokePlugin("GetMLSupport", "", ref result));
+            Assert.False(PluginDlls.Instance.CallSpecialMethod("PluginProxyLZSpeeding", "GetLoginStatus", IntPtr.Zero, ""));
+            Assert.Equal(GameMode.Balance, GlobalCurrentStatus.CurrentGameMode);
+            Assert.False(GlobalCurrentStatus.IsMLSupport);
+        }
+
+        [Fact]
+        public void CoreCallback_RaisesTypedEvents()
+        {
+            GameCleanMemoryCompletedReceivedData cleaned = null;
+            GameMode? mode = null;
+            PluginNotifyCategory? other = null;
+            EventHandler<GameCleanMemoryCompletedReceivedData> onCleaned = (s, d) => cleaned = d;
+            GameModeChangedDelegate onMode = (s, m, sender) => mode = m;
+            Action<PluginNotifyCategory, string> onOther = (c, j) => other = c;
+            PluginDll.Instance.GameCleanMemoryCompletedEvent += onCleaned;
+            PluginDll.Instance.GameModeChangedEvent += onMode;
+            PluginDll.Instance.PluginNotifyEvent += onOther;
+            try
+            {
+                Notify(PluginDll.Instance, "GameCleanMemoryCompleted", "{\"clearMemorySize\":512,\"Dram\":40}");
+                Notify(PluginDll.Instance, "GameModeChanged", "{\"SmartFanMode\":3,\"Executor\":0}");
+                Notify(PluginDll.Instance, "GameStarted", "{\"ProcessId\":7}");
+
+                Assert.Equal(512, cleaned.clearMemorySize);
+                Assert.Equal(40, cleaned.Dram);
+                Assert.Equal(GameMode.Beast, mode);
+                Assert.Equal(PluginNotifyCategory.GameStarted, other);
+            }
+            finally
+            {
+                PluginDll.Instance.GameCleanMemoryCompletedEvent -= onCleaned;
+                PluginDll.Instance.GameModeChangedEvent -= onMode;
+                PluginDll.Instance.PluginNotifyEvent -= onOther;
+            }
+        }
+
+        [Fact]
+        public void CoreCallback_UnknownCategoryOrBrokenJson_RaisesNothing()
+        {
+            int raised = 0;
+            EventHandler<GameCleanMemoryCompletedReceivedData> onCleaned = (s, d) => raised++;
+            Action<PluginNotifyCategory, string> onOther = (c, j) => raised++;
+            PluginDll.Instance.GameCleanMemoryCompletedEvent += onCleaned;
+            PluginDll.Instance.PluginNotifyEvent += onOther;
+            try
+            {
+                Notify(PluginDll.Instance, "NoSuchCategory", "{}");
+                Notify(PluginDll.Instance, "GameCleanMemoryCompleted", "{broken");
+
+                Assert.Equal(0, raised);
+            }
+            finally
+            {
+                PluginDll.Instance.GameCleanMemoryCompletedEvent -= onCleaned;
+                PluginDll.Instance.PluginNotifyEvent -= onOther;
+            }
+        }
+
+        [Fact]
+        public void PluginCallback_RaisesNamedCategoryOnly()
+        {
+            string received = null;
+            PluginEventHandler handler = (name, category, json) => received = $"{name}:{category}:{json}";
+            PluginDlls.Instance.PluginEventDelegate += handler;
+            try
+            {
+                Notify(PluginDlls.Instance, "PluginProxyLZSpeeding", "Unknown", "{}");
+                Assert.Null(received);
+
+                Notify(PluginDlls.Instance, "PluginProxyLZSpeeding", "SpeedBall", "{\"progress\":5}");
+                Assert.Equal("PluginProxyLZSpeeding:SpeedBall:{\"progress\":5}", received);
+            }
+            finally
+            {
+                PluginDlls.Instance.PluginEventDelegate -= handler;
+            }
+        }
+    }
+}
