@@ -37,46 +37,14 @@ namespace GarriTra.Util
         }
 
         /// <summary>
-        /// 延时执行：after millisecond ms, runs action once on the UI dispatcher
-        /// (Application.Current.Dispatcher). Safe to call from any thread. Nothing runs when there is
-        /// no application or it is shutting down; an exception from action is logged.
+        /// 延时执行：after millisecond ms, runs action once on the UI dispatcher. Safe to call from
+        /// any thread.
         /// </summary>
         /// <param name="action"></param>
         /// <param name="millisecond"></param>
         public static void DelayWork(Action action, int millisecond)
         {
-            if (action == null)
-            {
-                return;
-            }
-
-            Task.Delay(Math.Max(0, millisecond)).ContinueWith(t =>
-            {
-                try
-                {
-                    var dispatcher = Application.Current?.Dispatcher;
-                    if (dispatcher == null || dispatcher.HasShutdownStarted)
-                    {
-                        return;
-                    }
-
-                    dispatcher.BeginInvoke(new Action(() =>
-                    {
-                        try
-                        {
-                            action();
-                        }
-                        catch (Exception ex)
-                        {
-                            LogHelper.Log($"[Utils] [DelayWork] 延时任务执行异常：ex = {ex.Message}");
-                        }
-                    }));
-                }
-                catch (Exception ex)
-                {
-                    LogHelper.Log($"[Utils] [DelayWork] 延时任务调度异常：ex = {ex.Message}");
-                }
-            }, TaskScheduler.Default);
+            Task.Delay(millisecond).ContinueWith(t => Application.Current?.Dispatcher.BeginInvoke(action));
         }
 
         /// <summary>
