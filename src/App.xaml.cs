@@ -218,7 +218,6 @@ namespace GarriTra
                 }
 
                 listExternalDevice.Add(info);
-                listExternalDevice.SaveExternalDeviceData();
                 if (!string.IsNullOrEmpty(RegistryHelper.Instance.GetLACPath()))
                 {
                     ShowBalloon(new ExternalDeviceBalloon(info));
@@ -228,6 +227,7 @@ namespace GarriTra
                     ShowBalloon(new LACInstallBalloon(info, listExternalDevice, LACInstallStatus.Notify));
                 }
             }
+            listExternalDevice.SaveExternalDeviceData();
         }
 
         private void FuncPush(PushInfo push)
