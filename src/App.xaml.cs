@@ -209,6 +209,7 @@ namespace GarriTra
         {
             var listExternalDevice = new ExternalDeviceInfoList();
             listExternalDevice.AddItemsFromExternalDeviceData(ExternalDeviceDataOperation.Read());
+            var savedCount = listExternalDevice.Count;
             foreach (var device in changed.EnumLZPeripheralDev ?? new List<Device>())
             {
                 var info = ExternalDeviceInfo.Create(device, changed.action);
@@ -227,7 +228,10 @@ namespace GarriTra
                     ShowBalloon(new LACInstallBalloon(info, listExternalDevice, LACInstallStatus.Notify));
                 }
             }
-            listExternalDevice.SaveExternalDeviceData();
+            if (listExternalDevice.Count > savedCount)
+            {
+                listExternalDevice.SaveExternalDeviceData();
+            }
         }
 
         private void FuncPush(PushInfo push)
