@@ -48,7 +48,7 @@ namespace GarriTra
                 ToolTipText = "GarriTra",
                 ContextMenu = menu
             };
-            taskbarIcon.ForceCreate();
+            taskbarIcon.ForceCreate(false);
 
             PerformanceMonitoringBalloon.Instance.InitWindow();
 

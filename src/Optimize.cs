@@ -42,8 +42,8 @@ namespace GarriTra
 
         /// <summary>
         /// StopServices and CleanMemory are started without awaiting. Each returns at its first
-        /// delay, so SaveRecoveryDataFile runs before any service is stopped or InGameAccelerating
-        /// changes.
+        /// delay, so this first record is saved before any service is stopped; StopServices saves
+        /// it again once the services are stopped.
         /// </summary>
         public void AccelerateBackground()
         {
@@ -127,6 +127,7 @@ namespace GarriTra
                     // Reached only when the loop completes without an exception. StartRecovery
                     // restarts services only when this is true.
                     GlobalCurrentStatus.InGameAccelerating = true;
+                    SaveRecoveryDataFile();
                 }
                 catch (Exception e)
                 {
@@ -246,8 +247,8 @@ namespace GarriTra
             int totalSize = 0;
             await Task.Run(() =>
             {
-                // Sizes come from the Memory captured in ProcessInfo and are added before Kill is
-                // called. A process that has already exited makes GetProcessById throw, so it is
+                // Sizes come from the Memory captured in ProcessInfo and are added once Kill has
+                // returned. A process that has already exited or cannot be ended throws, so it is
                 // logged and not counted.
                 foreach (ProcessInfo process in selectedItems)
                 {
@@ -256,8 +257,8 @@ namespace GarriTra
                         var p = System.Diagnostics.Process.GetProcessById(process.Id);
                         if (p != null)
                         {
-                            totalSize += process.Memory;
                             p.Kill();
+                            totalSize += process.Memory;
                         }
                     }
                     catch (Exception ex)
