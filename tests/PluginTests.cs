@@ -2,6 +2,7 @@ using GarriTra.Model;
 using GarriTra.Plugin;
 using System;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 
 namespace GarriTra.Tests
@@ -96,6 +97,30 @@ namespace GarriTra.Tests
             finally
             {
                 PluginDlls.Instance.PluginEventDelegate -= handler;
+            }
+        }
+
+        [Fact]
+        public void GameSDKCallback_RaisesParsedDataOnAnotherThread()
+        {
+            GameSDKReceivedData received = null;
+            var raised = new ManualResetEventSlim();
+            GameSDKDelegate handler = (s, d) => { received = d; raised.Set(); };
+            PluginGameSDKDll.Instance.GameSDKEvent += handler;
+            try
+            {
+                Notify(PluginGameSDKDll.Instance, "GameSDK", "{broken");
+                Assert.False(raised.Wait(500));
+
+                Notify(PluginGameSDKDll.Instance, "GameSDK", "{\"TaskAction\":2,\"TaskActionStatus\":3,\"GameId\":\"g1\"}");
+                Assert.True(raised.Wait(5000));
+                Assert.Equal(2, received.TaskAction);
+                Assert.Equal(3, received.TaskActionStatus);
+                Assert.Equal("g1", received.GameId);
+            }
+            finally
+            {
+                PluginGameSDKDll.Instance.GameSDKEvent -= handler;
             }
         }
     }

@@ -294,6 +294,7 @@ namespace GarriTra.Plugin.Popups
 
                         // 启动失败
                         RunGameLayout.Visibility = Visibility.Visible;
+                        closs_btn.Visibility = Visibility.Hidden;
                         windowModel.RunGameType = data.TaskActionStatus;
                         windowModel.UnInstallGameType = 0;
 
