@@ -219,13 +219,16 @@ namespace GarriTra
                 }
 
                 listExternalDevice.Add(info);
+                // 托盘一次只显示一个气泡：其后的外设不保存，留给下一次通知
                 if (!string.IsNullOrEmpty(RegistryHelper.Instance.GetLACPath()))
                 {
-                    ShowBalloon(new ExternalDeviceBalloon(info));
+                    ShowBalloon(new ExternalDeviceBalloon(info) { BalloonText = "点击打开外设管理程序，管理此外设的设置。" });
+                    break;
                 }
                 else if (RegistryHelper.Instance.GetRegistryIntDataForKey("LACNeverNotify") != 1)
                 {
                     ShowBalloon(new LACInstallBalloon(info, listExternalDevice, LACInstallStatus.Notify));
+                    break;
                 }
             }
             if (listExternalDevice.Count > savedCount)
