@@ -132,7 +132,7 @@ namespace GarriTra
                     case PluginNotifyCategory.PushDouDou:
                         var douDou = JsonHelper.StringToObject<PushDouDouInfo>(json);
                         var douDouData = new PopupData { Title = douDou.title, Content = douDou.description, Logo = ToImage(douDou.iconUrl), CoverImage = ToImage(douDou.pictureUrl), Showlist = douDou.showlist, Duration = douDou.showDuration };
-                        ShowBalloon(new StyleSmallIconBallon(douDouData, JsonHelper.ObjectToString(douDou.notify_val)), douDou.showDuration);
+                        ShowBalloon(new StyleSmallIconBallon(douDouData, douDou.notify_val == null ? "" : JsonHelper.ObjectToString(douDou.notify_val)), douDou.showDuration);
                         break;
                     case PluginNotifyCategory.Feedback:
                         var feedback = JsonHelper.StringToObject<FeedbackInfo>(json);
@@ -146,19 +146,26 @@ namespace GarriTra
                         break;
                     case PluginNotifyCategory.AutoScan:
                         var autoScan = JsonHelper.StringToObject<JsonAutoScanData>(json);
-                        ShowBalloon(new Style3Balloon(new PopupData { StyleId = PopupStyleType.AutoScanGame, Content = autoScan.content }, ""));
+                        ShowBalloon(new Style3Balloon(new PopupData { StyleId = PopupStyleType.AutoScanGame, Content = autoScan.content, IsInner = true }, "#/Index"));
                         break;
                     case PluginNotifyCategory.SpeedBall:
-                        if (speedBalloon == null)
+                        // 已被关闭或被其他气泡替换的球视为不存在
+                        if (speedBalloon == null || TaskbarIcon.GetParentTaskbarIcon(speedBalloon) == null)
                         {
                             var speed = JsonHelper.StringToObject<JsonSpeedBallReceivedData>(json);
-                            speedBalloon = new SpeedBalloon(new SpeedBallData { Title = speed.title, Delay = speed.delay, Drop = speed.drop, Flowsum = speed.flowsum, Progress = speed.progress });
-                            speedBalloon.CloseEvent += () => Dispatcher.BeginInvoke(new Action(() =>
+                            var ball = speedBalloon = new SpeedBalloon(new SpeedBallData { Title = speed.title, Delay = speed.delay, Drop = speed.drop, Flowsum = speed.flowsum, Progress = speed.progress });
+                            ball.CloseEvent += () => Dispatcher.BeginInvoke(new Action(() =>
                             {
-                                taskbarIcon.CloseBalloon();
-                                speedBalloon = null;
+                                if (TaskbarIcon.GetParentTaskbarIcon(ball) != null)
+                                {
+                                    taskbarIcon.CloseBalloon();
+                                }
+                                if (speedBalloon == ball)
+                                {
+                                    speedBalloon = null;
+                                }
                             }));
-                            ShowBalloon(speedBalloon);
+                            ShowBalloon(ball);
                         }
                         break;
                 }
