@@ -140,6 +140,7 @@ namespace GarriTra
                             // the count sent can be smaller than dicParams.Count.
                             if (bstrValue == IntPtr.Zero)
                             {
+                                Marshal.FreeBSTR(bstrKey);
                                 LogHelper.Log($"\t[EvvirioHelper] [TrackEvent] exception,  key = " + key + ", value = " + dicParams[key]);
                                 continue;
                             }
@@ -172,6 +173,7 @@ namespace GarriTra
 
                     //释放内存
                     Marshal.FreeHGlobal(pBuf);
+                    lstPairs.ForEach(pair => { Marshal.FreeBSTR(pair.Key); Marshal.FreeBSTR(pair.Value); });
 
                     //添加打印埋点日志，方便测试。
                     LogHelper.Log($"[EvvirioHelper] [TrackEvent] 数据打点成功：category = {category}, action = {action}, label = {label}, param_count = {dicParams?.Count}: ");

@@ -18,7 +18,7 @@ namespace GarriTra
         /// <summary>
         /// dll文件名_x86
         /// </summary>
-        const string dllFileName = "./trayplugin/LZGameSDK.dll";
+        const string dllFileName = "LZGameSDK.dll";
 
         /// <summary>
         /// Set only after the file exists and its signature verifies. RegisterNotifyCallback and
@@ -35,6 +35,9 @@ namespace GarriTra
 
         [DllImport(dllFileName, EntryPoint = "LZPluginUnInit", CallingConvention = CallingConvention.Cdecl)]
         private static extern int LZPluginUnInit(PluginNotifyCallback pluginNotifyCallback);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern IntPtr LoadLibrary(string lpFileName);
         #endregion
 
         #region 成员及属性
@@ -63,7 +66,7 @@ namespace GarriTra
             {
                 // Resolved against Utils.GetBasePath(), so the existence and signature check does
                 // not depend on the current working directory.
-                dllFileFullPath = Path.Combine(Utils.GetBasePath(), dllFileName);
+                dllFileFullPath = Path.Combine(Utils.GetBasePath(), "trayplugin", dllFileName);
 
                 PluginDllIsExistsSignatureValid();
             }
@@ -102,7 +105,9 @@ namespace GarriTra
                 if (VerifySignature.Verify(dllFileFullPath))
                 {
                     //只有签名验证通过后，才让运行的 dll 。
-                    dllIsExistsAndSignatureValid = true;
+                    // The verified file is loaded by its full path, so the imports above bind to
+                    // this module and not to a file that the working directory points at.
+                    dllIsExistsAndSignatureValid = LoadLibrary(dllFileFullPath) != IntPtr.Zero;
                 }
                 else
                 {
@@ -164,7 +169,13 @@ namespace GarriTra
         public void PluginMethodCall(string method, string in_param, StringBuilder ret_data, ref int ret_buf_len)
         {
             // Failures and exceptions are only logged. The caller receives no status and must
-            // interpret ret_data and ret_buf_len itself.
+            // interpret ret_data and ret_buf_len itself. Nothing is called unless the library
+            // verified.
+            if (!dllIsExistsAndSignatureValid)
+            {
+                return;
+            }
+
             try
             {
                 if (LZPluginMethodCall(method, in_param, ret_data, ref ret_buf_len) == 0)

@@ -1,7 +1,9 @@
 using GarriTra.Model;
 using GarriTra.Plugin;
 using System;
+using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -25,6 +27,14 @@ namespace GarriTra.Tests
             Assert.False(PluginDlls.Instance.CallSpecialMethod("PluginProxyLZSpeeding", "GetLoginStatus", IntPtr.Zero, ""));
             Assert.Equal(GameMode.Balance, GlobalCurrentStatus.CurrentGameMode);
             Assert.False(GlobalCurrentStatus.IsMLSupport);
+
+            // The SDK library is not called at all, so no failed native call reaches the log.
+            var logPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarriTra.log");
+            string ReadLog() => File.Exists(logPath) ? File.ReadAllText(logPath) : "";
+            var logged = ReadLog().Length;
+            int length = 16;
+            PluginGameSDKDll.Instance.PluginMethodCall("GA_LOGIN", "{}", new StringBuilder(length), ref length);
+            Assert.DoesNotContain("[LZPluginMethodCall]", ReadLog().Substring(logged));
         }
 
         [Fact]
