@@ -115,6 +115,9 @@ namespace GarriTra
                             {
                                 serviceController.Stop();
                                 ss.CurrentStatus = ServiceControllerStatus.Stopped;
+                                // Set once a service is stopped, so StartRecovery restarts it even
+                                // if a later service throws.
+                                GlobalCurrentStatus.InGameAccelerating = true;
                             }
                             LogHelper.Log($"[Optimize] [StopServices] service_name = {ss.ServiceName} \t original_status = {ss.OriginalStatus} \t current_status = {ss.CurrentStatus} \t service_type = {ss.ServiceType} \t display_name = {ss.DisplayName}");
 
@@ -124,14 +127,16 @@ namespace GarriTra
                             ss.IsExist = false;
                         }
                     }
-                    // Reached only when the loop completes without an exception. StartRecovery
-                    // restarts services only when this is true.
+                    // StartRecovery restarts services only when this is true.
                     GlobalCurrentStatus.InGameAccelerating = true;
                     SaveRecoveryDataFile();
+                    Array.ForEach(serviceControllers, p => p.Dispose());
                 }
                 catch (Exception e)
                 {
                     LogHelper.Log($"[Optimize] [StopServices] 优化性能停止服务时异常：ex = {e.Message}");
+                    // The services stopped before the exception are recorded for recovery too.
+                    SaveRecoveryDataFile();
                 }
             });
             LogHelper.Log("[Optimize] [StopServices] 完成停止服务优化。");
@@ -215,7 +220,16 @@ namespace GarriTra
                             if (serviceController.Status == ServiceControllerStatus.Stopped &&
                                 ss.OriginalStatus == ServiceControllerStatus.Running)
                             {
-                                serviceController.Start();
+                                // A service that fails to start is logged, and the rest are
+                                // still restarted.
+                                try
+                                {
+                                    serviceController.Start();
+                                }
+                                catch (Exception e)
+                                {
+                                    LogHelper.Log($"[Optimize] [StartRecovery] 启动服务异常：service_name = {ss.ServiceName}, ex = {e.Message}");
+                                }
                             }
                             // Start is not waited for, so the status read here may still be a
                             // pending state.
@@ -224,6 +238,7 @@ namespace GarriTra
                             LogHelper.Log($"[Optimize] [StartRecovery] service_name = {ss.ServiceName} \t original_status = {ss.OriginalStatus} \t current_status = {ss.CurrentStatus} \t service_type = {ss.ServiceType} \t display_name = {ss.DisplayName}");
                         }
                     }
+                    Array.ForEach(serviceControllers, p => p.Dispose());
 
                     LogHelper.Log("[Optimize] [StartRecovery] 完成游戏加速设置的恢复。");
                 }
@@ -254,7 +269,7 @@ namespace GarriTra
                 {
                     try
                     {
-                        var p = System.Diagnostics.Process.GetProcessById(process.Id);
+                        using var p = System.Diagnostics.Process.GetProcessById(process.Id);
                         if (p != null)
                         {
                             p.Kill();
