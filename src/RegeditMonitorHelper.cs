@@ -113,6 +113,12 @@ namespace GarriTra
         [DllImport("kernel32.dll")]
         public static extern IntPtr SetEvent(IntPtr lpEventAttributes);
 
+        [DllImport("kernel32.dll")]
+        public static extern bool CloseHandle(IntPtr hObject);
+
+        [DllImport("advapi32.dll")]
+        public static extern int RegCloseKey(IntPtr hKey);
+
         #endregion
     }
 }

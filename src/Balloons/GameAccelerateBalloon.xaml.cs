@@ -148,8 +148,9 @@ namespace GarriTra.Balloons
 
 			Optimize.Instance.CloseServiceCompletedEvent += Instance_CloseServiceCompletedEvent;
 
-			// Once both awaited operations finish, isAccelerateComplete becomes true. From then
-			// on, MouseLeave and the clean-memory handler restart the auto-close timer.
+			// Once both awaited operations finish, isAccelerateComplete becomes true and the
+			// auto-close timer restarts unless the mouse is inside. From then on, MouseLeave and
+			// the clean-memory handler restart it too.
 			await AutoAccelerate();
 		}
 
@@ -626,7 +627,7 @@ namespace GarriTra.Balloons
 			}
 
 			// 从工具助手的页面设置中获取到的信息
-			gameAccelerateDataSource.IsPerformMonitor = CurrentGameInfo.PerformanceMonitor == 1 ? true : false;
+			gameAccelerateDataSource.IsPerformMonitor = CurrentGameInfo?.PerformanceMonitor == 1 ? true : false;
 			if (gameAccelerateDataSource.IsPerformMonitor)
 			{
 				gameAccelerateDataSource.ImagePerformMonitoring = new BitmapImage(new Uri($"pack://application:,,,/images/icon_progress_36.png"));
@@ -637,7 +638,7 @@ namespace GarriTra.Balloons
 				}
 			}
 
-			gameAccelerateDataSource.IsMisTouch = CurrentGameInfo.Avoidtouch == 1 ? true : false;
+			gameAccelerateDataSource.IsMisTouch = CurrentGameInfo?.Avoidtouch == 1 ? true : false;
 			if (gameAccelerateDataSource.IsMisTouch)
 			{
 				gameAccelerateDataSource.ImageMistouch = new BitmapImage(new Uri($"pack://application:,,,/images/icon_progress_36.png"));
@@ -888,7 +889,7 @@ namespace GarriTra.Balloons
 						if (string.IsNullOrEmpty(processInfo.ExecutablePath))
 							continue;
 
-						var icon = System.Drawing.Icon.ExtractAssociatedIcon(processInfo.ExecutablePath);
+						using var icon = System.Drawing.Icon.ExtractAssociatedIcon(processInfo.ExecutablePath);
 						this.Dispatcher.Invoke(() =>
 						{
 							// The HIcon is converted on the UI thread because the resulting
@@ -969,6 +970,10 @@ namespace GarriTra.Balloons
 				await Optimize.Instance.StopServices();
 			}
 			isAccelerateComplete = true;
+			if (isMouseInside == false)
+			{
+				timer.Start();
+			}
 		}
 
 		private async Task<List<ProcessInfo>> LoadProcessesInfo()

@@ -114,8 +114,8 @@ namespace GarriTra.Balloons
                     {
                         dataSource.Status = LACInstallStatus.Installing;
                         installingProgressTimer.Start();
-                        // The installer runs on a separate thread so the wait of up to 10 seconds
-                        // does not block the UI thread or the progress timer.
+                        // The installer runs on a separate thread so the wait for it does not
+                        // block the UI thread or the progress timer.
                         var thread = new Thread(InstallLAC);
                         thread.Start();
                     }
@@ -158,12 +158,13 @@ namespace GarriTra.Balloons
                 bool installResult = false;
                 // The setup path is built from the registry install directory and version. The
                 // signature is checked before the existence test, so a missing file fails at
-                // verification or in the catch.
+                // verification or in the catch, and both count as a failed install.
                 string lacSetupPath = Path.Combine(RegistryHelper.Instance.InstallDir, RegistryHelper.Instance.GetVersion(), "LAC_Setup.exe");
 
                 if (VerifySignature.Verify(lacSetupPath) == false)
                 {
                     LogHelper.Log($"[LACInstallBalloon] [InstallLAC] 验证签名失败，终止调用：lac_setup_file_path = {lacSetupPath}");
+                    LACInstallCompleted(false);
                     return;
                 }
 
@@ -171,11 +172,11 @@ namespace GarriTra.Balloons
                 {
                     LogHelper.Log($"[LACInstallBalloon] [InstallLAC] 开始调用 LAC 安装程序：lac_setup_file_path = {lacSetupPath}");
                     // The leading space in the argument string is passed through as is.
-                    var process = System.Diagnostics.Process.Start(lacSetupPath, " /VERYSILENT");
-                    // Success here only means the process exited within 10 s. The exit code is not
-                    // read, and a slower installer counts as a failure, which closes the balloon.
-                    bool isExitBefore10Seconds = process.WaitForExit(10000);
-                    if (isExitBefore10Seconds)
+                    using var process = System.Diagnostics.Process.Start(lacSetupPath, " /VERYSILENT");
+                    // The installer is waited for however long it takes, and only exit code 0
+                    // counts as success.
+                    process.WaitForExit();
+                    if (process.ExitCode == 0)
                     {
                         installResult = true;
                     }
@@ -185,13 +186,12 @@ namespace GarriTra.Balloons
                     LogHelper.Log($"[LACInstallBalloon] [InstallLAC] 未找到 LAC 安装程序：lac_setup_file_path = {lacSetupPath}");
                 }
 
-                // Failed verification returns earlier and an exception is only logged, so in those
-                // cases the status stays Installing and the balloon stays open.
                 LACInstallCompleted(installResult);
             }
             catch (Exception ex)
             {
                 LogHelper.Log($"[LACInstallBalloon] [InstallLAC] 启动 LAC 安装程序异常：ex = {ex.Message}");
+                LACInstallCompleted(false);
             }
         }
 

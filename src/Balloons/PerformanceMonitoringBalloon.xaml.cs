@@ -943,12 +943,13 @@ namespace GarriTra.Balloons
             }
             rootGridTips.Visibility = Visibility.Visible;
             bool isInit = false;
-            // Each call adds another handler, and the local isInit makes each one act only on its
-            // first layout pass. Sizing waits for layout because rootGridTips.ActualHeight is 0
-            // before it.
-            rootGrid.LayoutUpdated += (s, e) => {
+            EventHandler sizeOnLayout = null;
+            // Each call adds a handler that acts on its first layout pass and then removes itself.
+            // Sizing waits for layout because rootGridTips.ActualHeight is 0 before it.
+            rootGrid.LayoutUpdated += sizeOnLayout = (s, e) => {
                 if (!isInit)
                 {
+                    rootGrid.LayoutUpdated -= sizeOnLayout;
                     LogHelper.Log($" ShowWindow set rootGrid size  isAIwindow = {isAIwindow}");
                     if (isAIwindow)
                     {
@@ -1139,7 +1140,7 @@ namespace GarriTra.Balloons
 
                 infoData.DRAM_Clock = vantage_formate_data.dram_freq.ToString() ?? "";
                 infoData.DRAM_Usage = vantage_formate_data.Dram.ToString() ?? "";
-                Instance.UpdateViewData(infoData);
+                UpdateViewData(infoData);
             }
             catch (Exception ex)
             {
@@ -1249,6 +1250,16 @@ namespace GarriTra.Balloons
             {
                 LogHelper.Log("[PerformanceMonitoringBalloon] [MonitorRegChange] Monitor  have Exception = " + ee.Message);
             }
+            finally
+            {
+                // The key and both events are released however the loop ends. The field is
+                // cleared first, so a later exit does not signal a closed handle.
+                var terminate = terminateEvent;
+                terminateEvent = IntPtr.Zero;
+                RegeditMonitorHelper.CloseHandle(terminate);
+                RegeditMonitorHelper.CloseHandle(regChangeEvent);
+                RegeditMonitorHelper.RegCloseKey(Hkey);
+            }
         }
 
         /// <summary>
@@ -1258,9 +1269,10 @@ namespace GarriTra.Balloons
         {
             if (cancelTokenSource != null)
             {
-                // Takes effect only once the registry loop wakes for another reason.
                 cancelTokenSource.Cancel();
             }
+            // Wakes the registry loop, which then ends.
+            RegeditMonitorHelper.SetEvent(terminateEvent);
             LogHelper.Log($"[PerformanceMonitoringBalloon] [ExitRegThread]  normal into exit .");
         }
 
@@ -1270,6 +1282,10 @@ namespace GarriTra.Balloons
             {
                 cancelTokenSource.Cancel(); //关闭监控
             }
+            RegeditMonitorHelper.SetEvent(terminateEvent);
+            SystemEvents.DisplaySettingsChanged -= DisplaySettingsChanged;
+            Timer_UpdateHwInfo?.Stop();
+            Timer_UpdateLinesInfo?.Stop();
             // The next Instance access builds a new window instead of returning the closed one.
             _instance = null;
         }
