@@ -24,6 +24,7 @@ namespace GarriTra.Plugin.Popups
             this.data = data;
 
             this.Loaded += SpeedBalloon_Loaded;
+            this.Unloaded += SpeedBalloon_Unloaded;
         }
 
         /// <summary>
@@ -34,6 +35,11 @@ namespace GarriTra.Plugin.Popups
             PluginDlls.Instance.PluginEventDelegate += Instance_PluginEventDelegate;
             speedBall.DataContext = data;
             speedBall.Status = SpeedBallStatue.Progress;
+        }
+
+        private void SpeedBalloon_Unloaded(object sender, RoutedEventArgs e)
+        {
+            PluginDlls.Instance.PluginEventDelegate -= Instance_PluginEventDelegate;
         }
         private void Instance_PluginEventDelegate(string pluginName, PluginNotifyCategory category, string jsonData)
         {

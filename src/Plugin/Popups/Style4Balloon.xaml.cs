@@ -134,13 +134,12 @@ namespace GarriTra.Plugin.Popups
 
         private string mlocation = "";
         /// <summary>
-        /// The main click also passes isSettingClick true, so the launch uses perfMPopup_setting as
-        /// --from.
+        /// The main click launches with perfMPopup as --from, apart from the settings button.
         /// </summary>
         private void btnClick(object sender, RoutedEventArgs e)
         {
             CloseBalloon();
-            OpenLegionZone(mlocation, true);
+            OpenLegionZone(mlocation);
             ReportData(4);
         }
     }

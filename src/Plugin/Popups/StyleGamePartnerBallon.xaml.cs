@@ -226,7 +226,10 @@ namespace GarriTra.Plugin.Popups
             {
                 percentText.Text = $"92%";
 
-                Utils.DelayWork(ExceptionExit,10000);
+                // Acts only if this uninstall is still paused then: a result or a newer popup
+                // in the meantime cancels it.
+                var pausedData = mData;
+                Utils.DelayWork(() => { if (isPaused && mData == pausedData) ExceptionExit(); }, 10000);
             }
             else
             {
@@ -473,8 +476,9 @@ namespace GarriTra.Plugin.Popups
 
         private void StartDotAnim()
         {
-            // A new timer is created on every start. StopDotAnim unhooks and drops it, so a start
-            // without a matching stop leaves the old timer running.
+            // A new timer is created on every start. StopDotAnim unhooks and drops the old one
+            // first, so only one runs.
+            StopDotAnim();
             dotTimer = new DispatcherTimer();
             dotTimer.Interval = TimeSpan.FromMilliseconds(500);
             dotTimer.Tick += Timer_DotTick;
@@ -706,7 +710,7 @@ namespace GarriTra.Plugin.Popups
                 int structSize = Marshal.SizeOf(info);
                 IntPtr ptrCopyData = Marshal.AllocHGlobal(structSize);
 
-                Marshal.StructureToPtr(info, ptrCopyData, true);
+                Marshal.StructureToPtr(info, ptrCopyData, false);
                 CopyDataStruct cds;
                 // 210 is the message kind the receiver matches on dwData. It must agree with the
                 // receiving window.

@@ -114,8 +114,9 @@ namespace GarriTra.Plugin.Popups
 
                     // notify_value is taken to be a JSON object; dropping its first character (the
                     // opening brace) and prefixing an action field merges the two. E.g.
-                    // "{\"k\":1}" with "close" becomes "{\"action\":\"close\",\"k\":1}".
-                    var jsonData = "{\"action\":\"" + newData + "\"," + $"{mNotify_value.Substring(1)}";
+                    // "{\"k\":1}" with "close" becomes "{\"action\":\"close\",\"k\":1}", and "{}" gives
+                    // "{\"action\":\"close\"}".
+                    var jsonData = "{\"action\":\"" + newData + "\"" + (mNotify_value.Substring(1).Trim() == "}" ? "" : ",") + $"{mNotify_value.Substring(1)}";
                     LogHelper.Log($"[{nameof(NotifySDK)}] jsonData : {jsonData}");
                     if (PluginDll.Instance.InvokePlugin("SendNotifyToDouDou", jsonData, ref OutRetStr))
                     {
